@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameApp;
+using static GameApp;
 using UnityEngine.UI;
-using TMPro;
 
 public class Building : MonoBehaviour
 {
@@ -115,7 +114,7 @@ public class Building : MonoBehaviour
 				gfxDestroyedObj.SetActive(true);
 				playerStats.calcStats();
 			}
-			if (hasRadius && (GameApp.GameApp.self.selectedBuilding == this || GameApp.GameApp.self.hoveredBuilding == this || Input.GetKey(KeyCode.LeftControl)))
+			if (hasRadius && (GameApp.self.selectedBuilding == this || GameApp.self.hoveredBuilding == this || Input.GetKey(KeyCode.LeftControl)))
 			{
 				radiusObj.SetActive(true);
 				radiusObj.transform.localScale = new Vector3(r, r, r);

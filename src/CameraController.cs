@@ -16,6 +16,8 @@ public class CameraController : MonoBehaviour
 	public bool lockZoom;
 	public bool lockMove;
 	public bool lockCam;
+	// How long the right button has been held in the current press; still held on the frame it is released.
+	public float rotTimer;
 
 	public Transform camYaw;
 	public Transform camPitch;
@@ -31,6 +33,14 @@ public class CameraController : MonoBehaviour
 	public void Update()
 	{
 		dt = Time.deltaTime;
+		if (Input.GetMouseButtonDown(1))
+		{
+			rotTimer = 0;
+		}
+		if (Input.GetMouseButton(1))
+		{
+			rotTimer += dt;
+		}
 
 		if (!lockCam)
 		{

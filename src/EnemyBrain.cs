@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameApp;
+using static GameApp;
 
 public class EnemyBrain : MonoBehaviour
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameApp;
+using static GameApp;
 
 public class Explosion : MonoBehaviour
 {

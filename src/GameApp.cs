@@ -25,7 +25,7 @@ public class GameApp : MonoBehaviour
 	public float enemyShift;
 
 	public bool onBase;
-	public SimpleCameraController baseCam,enemyCam;
+	public CameraController baseCam,enemyCam;
 	public MapCursor baseCursor,enemyCursor;
 
 	public GameObject baseUIobj,enemyUIobj;
