@@ -64,7 +64,7 @@ public class CameraController : MonoBehaviour
 					camYaw.Rotate(0.0f, Input.GetAxis("mx") * rotationSpeed, 0.0f, Space.Self);
 					// Pitch is read from world Euler angles, which Unity reports in 0 to 360, so
 					// the 1 to 85 range assumes the rig is never pitched below horizontal.
-					camPitch.Rotate(GetClampDelta(camPitch.rotation.eulerAngles.x, -Input.GetAxis("my") * rotationSpeed, minPitch, maxPitch), 0.0f, 0.0f, Space.Self);
+					camPitch.Rotate(GetClampDelta(camPitch.rotation.eulerAngles.x, (GameApp.invertY ? 1 : -1) * Input.GetAxis("my") * rotationSpeed, minPitch, maxPitch), 0.0f, 0.0f, Space.Self);
 				}
 			}
 

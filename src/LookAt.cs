@@ -16,11 +16,7 @@ public class LookAt : MonoBehaviour {
             if (isBillboard) {
                 _p.y = transform.position.y;
             }
-            // Faces the current camera, not target. Nothing turns while Camera.current is null,
-            // and target only gates the update.
-            if (Camera.current) {
-                transform.LookAt( Camera.current.transform.position );
-            }
+            transform.LookAt( _p );
         }
     }
 }
