@@ -27,13 +27,13 @@ public class Scene
 		}
 		land("sea", 640, -5, 1640, 4000, 10, 6000);
 
+		// The cameras and the cursors come first, so that the game reads this frame's pointer.
+		CameraController baseCam = rig("base", 0, true), enemyCam = rig("enemy", enemyShift, false);
+		MapCursor baseCursor = cursor("base", baseCam, true), enemyCursor = cursor("enemy", enemyCam, false);
 		app = add<GameApp>(obj("game"));
+		(app.baseCam, app.enemyCam, app.baseCursor, app.enemyCursor) = (baseCam, enemyCam, baseCursor, enemyCursor);
 		app.onBase = true;
 		app.enemyShift = enemyShift;
-		app.baseCam = rig("base", 0, true);
-		app.enemyCam = rig("enemy", enemyShift, false);
-		app.baseCursor = cursor("base", app.baseCam, true);
-		app.enemyCursor = cursor("enemy", app.enemyCam, false);
 		Transform lens = app.baseCam.transform;
 
 		var brain = app.enemyBrain = add<EnemyBrain>(obj("enemyBrain"));
@@ -203,6 +203,7 @@ public class Scene
 		{
 			switch (a.FirstOrDefault())
 			{
+				case null: break;
 				case "key": press(key(), 0); break;
 				case "hold": press(key(), num(2)); break;
 				case "click": press(KeyCode.Mouse0, 0); break;
