@@ -16,6 +16,7 @@ public class Scene
 	public readonly GameApp app;
 	public readonly Dictionary<string, BtnBuilding> buttons = new Dictionary<string, BtnBuilding>();
 	readonly EventSystem events;
+	KeyCode held;
 
 	public Scene()
 	{
@@ -199,17 +200,24 @@ public class Scene
 		string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		float num(int i) => float.Parse(a[i], CultureInfo.InvariantCulture);
 		KeyCode key() => Enum.Parse<KeyCode>(a[1]);
+		Input.held.Remove(held);
 		try
 		{
 			switch (a.FirstOrDefault())
 			{
 				case null: break;
 				case "key": press(key(), 0); break;
-				case "hold": press(key(), num(2)); break;
+				case "hold":
+					Input.held.Add(held = key());
+					frames(num(2));
+					break;
 				case "click": press(KeyCode.Mouse0, 0); break;
 				case "rclick": press(KeyCode.Mouse1, 0); break;
 				case "wait": frames(num(1)); break;
-				case "show": frames(0); return show();
+				case "show":
+					string screen = show();
+					frames(0);
+					return screen;
 				case "mouse":
 					Input.mousePosition = new Vector3(num(1), num(2), 0);
 					events.pointerOverUI = false;

@@ -70,6 +70,8 @@ public class Jobs
 		Assert.True(g.app.curSelect.activeSelf && aa.radiusObj.activeSelf && !g.app.curNorm.activeSelf);
 		g.Do("rclick");
 		Assert.False(aa.radiusObj.activeSelf);
+		g.Do("hold LeftControl 0.1");
+		Assert.True(aa.radiusObj.activeSelf);
 	}
 
 	[Fact]
@@ -185,7 +187,7 @@ public class Jobs
 		g.hq();
 		g.Do(g.at(640, 640), "click", g.at(640, 700));
 		(yours ? g.app.baseStats : g.app.enemyStats).buildings[0].cHP = -1;
-		string screen = g.Do("wait 0", "show");
+		string screen = g.Do("wait 0.1", "show");
 		Assert.Contains("baseUI/" + (yours ? "fail: " : "win: ") + panel, screen);
 		Assert.Contains("enemyUI/" + (yours ? "fail: " : "win: ") + panel, screen);
 		Assert.DoesNotContain(": enabled", screen);
@@ -261,10 +263,8 @@ public class Jobs
 			Assert.Equal(debug, Game.count("testSpawn(Clone)") == 1);
 			Assert.Equal(debug, log.ToString().Contains("1, True, [False,True, True]"));
 			Assert.Equal(debug ? 150 : 300, hq.cHP, 0.1f);
-			Input.held.Add(KeyCode.K);
-			g.Do("wait 0");
+			g.Do("hold K 0.1");
 			Assert.Equal(debug, hidden.gfx.activeSelf);
-			Input.held.Clear();
 		}
 	}
 }
