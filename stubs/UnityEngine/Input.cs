@@ -8,7 +8,7 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None, Tab, Delete, LeftControl, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8,
-		G, H, I, J, K, M, N, U, Mouse0, Mouse1, Mouse2
+		G, H, I, J, K, M, N, U, Mouse0, Mouse1
 	}
 
 	public static class Input
@@ -34,10 +34,9 @@ namespace UnityEngine
 		}
 
 		public static bool GetKey(KeyCode key) => now.Contains(key);
-		public static bool GetKeyDown(KeyCode key) => now.Contains(key) && !last.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => last.Contains(key) && !now.Contains(key);
 		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+		public static bool GetMouseButtonDown(int button) => GetMouseButton(button) && !last.Contains(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 		public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0;
 		public static float GetAxisRaw(string axisName) => GetAxis(axisName);

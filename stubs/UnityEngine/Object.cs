@@ -97,7 +97,6 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		public bool enabled = true;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -197,7 +196,7 @@ namespace UnityEngine
 			}
 		}
 
-		static bool live(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
+		static bool live(MonoBehaviour b) => !b.destroyed && b.gameObject.activeInHierarchy;
 
 		static void call(MonoBehaviour b, string method) =>
 			b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes)

@@ -84,13 +84,13 @@ namespace UnityEngine
 		public static int width = 1280, height = 720;
 	}
 
-	// Looks along its transform's forward (z), with a vertical field of view.
+	// Looks along its transform's forward (z), with a vertical field of view; the first one active is current.
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60;
 
 		public static Camera current => Engine.objects.Where(o => o.activeInHierarchy)
-			.Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+			.Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null);
 
 		public Ray ScreenPointToRay(Vector3 pos)
 		{
