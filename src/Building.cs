@@ -69,8 +69,11 @@ public class Building : MonoBehaviour
 			if (cBuildTime > xBuildTime)
 			{
 				isBuilding = false;
-				hideAllGfx();
-				gfxNormalObj.SetActive(true);
+				if (isAlive)
+				{
+					hideAllGfx();
+					gfxNormalObj.SetActive(true);
+				}
 				playerStats.calcStats();
 			}
 		}
@@ -94,13 +97,13 @@ public class Building : MonoBehaviour
 		if (isAlive)
 		{
 			// With dHPk 0.66 and xHP 100, the damaged model shows below 66 HP. This runs every
-			// frame and overrides the graphics set when construction finished.
-			if (cHP < xHP * dHPk)
+			// frame once construction has finished; until then only the build effect shows.
+			if (!isBuilding && cHP < xHP * dHPk)
 			{
 				hideAllGfx();
 				gfxDmgObj.SetActive(true);
 			}
-			else
+			else if (!isBuilding)
 			{
 				hideAllGfx();
 				gfxNormalObj.SetActive(true);

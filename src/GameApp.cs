@@ -343,7 +343,7 @@ public class GameApp : MonoBehaviour
 
 
 			//destroy building
-			if(Input.GetKeyUp(KeyCode.Delete) && selectedBuilding!=null)
+			if(Input.GetKeyUp(KeyCode.Delete) && selectedBuilding!=null && baseStats.buildings.Contains(selectedBuilding))
 			{
 				// Removal refunds parts and costs fuel in proportion to remaining health. With cHP
 				// 50 of 100, hp is 0.5. A 20 s build then takes 5 s to clear, and a cost of 40
@@ -366,6 +366,7 @@ public class GameApp : MonoBehaviour
 					baseStats.buildings.Remove(selectedBuilding);
 					selectedBuilding.isAlive= false;
 					Destroy(selectedBuilding.gameObject, timeToDest);
+					selectedBuilding= null;
 					baseStats.calcStats();
 				}
 			}

@@ -24,9 +24,9 @@ public class MapCursor: MonoBehaviour
 	void Update()
 	{
 		RaycastHit hit;
-		// The hit result is not checked. On a miss, hit keeps its default and point becomes the
-		// zero vector.
-		Physics.Raycast(camOfPick.ScreenPointToRay(Input.mousePosition), out hit, 1000f, LayerMask.GetMask("Terrain") );
+		// On a miss, the cursor and the point keep the last position on the land.
+		if(!Physics.Raycast(camOfPick.ScreenPointToRay(Input.mousePosition), out hit, 1000f, LayerMask.GetMask("Terrain") ))
+			hit.point= point;
 		point= hit.point;
 		x= hit.point.x; y= hit.point.z; h=hit.point.y;
 
@@ -51,8 +51,8 @@ public class MapCursor: MonoBehaviour
 
 
 /// <summary>
-/// Moves the object at constant speed in its own local space and wraps it back by the bound value
-/// once it passes a bound.
+/// Moves the object at constant speed in its own local space and wraps it back along the world axis
+/// by the bound value once it passes a bound.
 /// </summary>
 public class Mover: MonoBehaviour
 {
@@ -67,20 +67,20 @@ public class Mover: MonoBehaviour
 		if(resetIfLess.magnitude > 0)
 		{
 			if(transform.position.x < resetIfLess.x)
-				transform.Translate(-resetIfLess.x,0,0);
+				transform.Translate(-resetIfLess.x,0,0, Space.World);
 			if(transform.position.y < resetIfLess.y)
-				transform.Translate(0,-resetIfLess.y,0);
+				transform.Translate(0,-resetIfLess.y,0, Space.World);
 			if(transform.position.z < resetIfLess.z)
-				transform.Translate(0,0,-resetIfLess.z);
+				transform.Translate(0,0,-resetIfLess.z, Space.World);
 		}
 		if(resetIfMore.magnitude > 0)
 		{
 			if(transform.position.x > resetIfMore.x)
-				transform.Translate(-resetIfMore.x,0,0);
+				transform.Translate(-resetIfMore.x,0,0, Space.World);
 			if(transform.position.y > resetIfMore.y)
-				transform.Translate(0,-resetIfMore.y,0);
+				transform.Translate(0,-resetIfMore.y,0, Space.World);
 			if(transform.position.z > resetIfMore.z)
-				transform.Translate(0,0,-resetIfMore.z);
+				transform.Translate(0,0,-resetIfMore.z, Space.World);
 		}
 	}//Update
 }//public class Mover: MonoBehaviour

@@ -30,9 +30,10 @@ public class Jobs
 		Assert.InRange(g.app.baseStats.cParts, 150, 151);
 		Assert.Equal(1, Game.count("construction(Clone)"));
 		g.Do("wait 9.8");
-		Assert.True(b.isBuilding);
+		Assert.True(b.isBuilding && !b.gfxNormalObj.activeSelf);
 		g.Do("wait 0.3");
 		Assert.False(b.isBuilding);
+		Assert.True(b.gfxNormalObj.activeSelf);
 		Assert.Equal(4, g.app.baseStats.dParts);
 	}
 
@@ -92,6 +93,8 @@ public class Jobs
 		Assert.Equal(parts + 12.5f, g.app.baseStats.cParts, 0.5f);
 		Assert.Equal(95, g.app.baseStats.cFuel, 0.5f);
 		Assert.Equal(1, g.app.baseStats.dParts);
+		g.Do("key Delete", "click", "key Delete");
+		Assert.Equal(95, g.app.baseStats.cFuel, 0.5f);
 		Assert.True(b);
 		g.Do("wait 2.5");
 		Assert.False(b);
@@ -232,16 +235,23 @@ public class Jobs
 		g.Do(g.at(700, 740, 20));
 		Assert.Equal((700f, 20f, 740f), (MathF.Round(g.app.baseCursor.point.x), g.app.baseCursor.h, MathF.Round(g.app.baseCursor.y)));
 		Assert.Equal(g.app.baseCam.transform.position.y / 10 + 0.25f, g.app.baseCursor.cursor.transform.localScale.x, 0.01f);
+		g.Do("rotate 0 100 0.5", "mouse 640 360");
+		Vector3 land = g.app.baseCursor.point;
+		g.Do("mouse 640 719");
+		Assert.Equal(land, g.app.baseCursor.cursor.transform.position);
 	}
 
 	[Fact]
 	public void cloudsWrapAndIconsFaceTheCameraAtTheirSize()
 	{
 		var g = new Game();
-		Transform cloud = g.app.lvlBase.transform.Cast<Transform>().First();
-		cloud.localPosition = new Vector3(1279, 60, 400);
+		Transform[] clouds = g.app.lvlBase.transform.Cast<Transform>().ToArray();
+		clouds[0].localPosition = new Vector3(1279, 60, 400);
+		clouds[1].localPosition = new Vector3(1281, 60, 400);
+		clouds[1].localRotation = Quaternion.Euler(0, 90, 0);
 		g.Do("wait 1");
-		Assert.InRange(cloud.position.x, 0, 10);
+		Assert.InRange(clouds[0].position.x, 0, 10);
+		Assert.InRange(clouds[1].position.x, 0, 10);
 		Transform icon = g.hq().gfx.transform.Cast<Transform>().Last(), lens = g.app.baseCam.transform;
 		g.Do("rotate 5 0 0.5", "axis mz -1 1");
 		Assert.Equal(Quaternion.LookRotation(lens.position - icon.position).eulerAngles.y, icon.rotation.eulerAngles.y, 0.5f);
