@@ -134,9 +134,9 @@ public class GameApp : MonoBehaviour
 		if(Input.GetKeyUp(KeyCode.J) && isDebuging)
 		{
 			if(onBase)
-				(Instantiate (_testSpawn, baseCursor.point, Quaternion.identity) as GameObject).SetActive (true);
+				Instantiate (_testSpawn, baseCursor.point, Quaternion.identity).SetActive (true);
 			else
-				(Instantiate (_testSpawn, enemyCursor.point, Quaternion.identity) as GameObject).SetActive (true);
+				Instantiate (_testSpawn, enemyCursor.point, Quaternion.identity).SetActive (true);
 		}
 		//reveal enemy buildings
 		if(Input.GetKey(KeyCode.K) && isDebuging)
@@ -170,7 +170,7 @@ public class GameApp : MonoBehaviour
 		//debug
 		if(Input.GetKeyUp(KeyCode.N) && isDebuging)
 		{
-			GameObject expl= Instantiate (explosion.gameObject, baseCursor.point, Quaternion.identity) as GameObject;
+			GameObject expl= Instantiate (explosion.gameObject, baseCursor.point, Quaternion.identity);
 			expl.SetActive(true);
 
 			expl.GetComponent<Explosion>().playerStats= baseStats;
@@ -253,7 +253,7 @@ public class GameApp : MonoBehaviour
 			{
 				if(can)
 				{
-					GameObject bo= Instantiate (buildingToBuild.gameObject, baseCursor.point+ Vector3.up*slopeD, Quaternion.identity) as GameObject;
+					GameObject bo= Instantiate (buildingToBuild.gameObject, baseCursor.point+ Vector3.up*slopeD, Quaternion.identity);
 					Building b= bo.GetComponent<Building>();
 					b.playerStats= baseStats;
 					baseStats.buildings.Add(b);
@@ -356,7 +356,7 @@ public class GameApp : MonoBehaviour
 					baseStats.cFuel-= selectedBuilding.costFuel*0.5f * hp;
 
 					//tow truck
-					GameObject bp= Instantiate (selectedBuilding.buildingProcObj, selectedBuilding.transform.position, Quaternion.identity) as GameObject;
+					GameObject bp= Instantiate (selectedBuilding.buildingProcObj, selectedBuilding.transform.position, Quaternion.identity);
 					bp.SetActive(true);
 					Destroy(bp, timeToDest);
 
@@ -382,7 +382,7 @@ public class GameApp : MonoBehaviour
 				" (+"+Mathf.FloorToInt(baseStats.dParts)+")";
 		enemyUI.fuel= baseUI.fuel= 
 			Mathf.FloorToInt(baseStats.cFuel)+"/"+Mathf.FloorToInt(baseStats.xFuel)+
-				" (+"+Mathf.FloorToInt(baseStats.dFuel)+")";;
+				" (+"+Mathf.FloorToInt(baseStats.dFuel)+")";
 		enemyUI.rockets= baseUI.rockets= 
 			Mathf.FloorToInt(baseStats.cRockets)+"/"+Mathf.FloorToInt(baseStats.xRockets);
 	}//baseUpdate()
@@ -407,7 +407,7 @@ public class GameApp : MonoBehaviour
 			}
 			baseStats.calcStats();
 
-			GameObject expl= Instantiate (explosion.gameObject, enemyCursor.point, Quaternion.identity) as GameObject;
+			GameObject expl= Instantiate (explosion.gameObject, enemyCursor.point, Quaternion.identity);
 			expl.SetActive(true);
 
 			// This explosion is given enemyStats, so it damages the opponent's side.
@@ -437,7 +437,7 @@ public class GameApp : MonoBehaviour
 			if(can)
 			{
 					//can build!
-					GameObject bo= Instantiate (enemyBrain.HQ.gameObject, h.point, Quaternion.identity) as GameObject;
+					GameObject bo= Instantiate (enemyBrain.HQ.gameObject, h.point, Quaternion.identity);
 					Building b= bo.GetComponent<Building>();
 					b.playerStats= enemyStats;
 					enemyStats.buildings.Add(b);
@@ -501,7 +501,7 @@ public class GameApp : MonoBehaviour
 		if(can)
 		{
 			//can build!
-			GameObject bo= Instantiate (t.gameObject, h.point, Quaternion.identity) as GameObject;
+			GameObject bo= Instantiate (t.gameObject, h.point, Quaternion.identity);
 			Building b= bo.GetComponent<Building>();
 			b.playerStats= enemyStats;
 			enemyStats.buildings.Add(b);
@@ -541,7 +541,7 @@ public class GameApp : MonoBehaviour
 			}
 			enemyStats.calcStats();
 
-			GameObject expl= Instantiate (explosion.gameObject, h.point, Quaternion.identity) as GameObject;
+			GameObject expl= Instantiate (explosion.gameObject, h.point, Quaternion.identity);
 			expl.SetActive(true);
 
 			// This explosion is given baseStats, so the player's buildings take the damage.
