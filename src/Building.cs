@@ -158,22 +158,22 @@ public class Building : MonoBehaviour
 	public string getLogDesc()
 	{
 		// Negative HP is shown as 0 so wrecks read 0\100.
-		string title_GEN = title + " " + Mathf.FloorToInt(cHP >= 0 ? cHP : 0) + "\\" + Mathf.FloorToInt(xHP) + "\n";
-		string desc_GEN = desc + "\n";
-		string building_GEN = !isBuilding ? string.Empty : "Building: " + Mathf.FloorToInt(cBuildTime / xBuildTime * 100) + "%\n";
-		string producing_GEN = objType == ProdObjTypes.NONE ? string.Empty : "Produce " + getProdName() + ": " + Mathf.FloorToInt(cProdObjTime / xProdObjTime * 100) + "% (" + cObjs + "\\" + storeObjs + ")\n";
+		string titleLine = title + " " + Mathf.FloorToInt(cHP >= 0 ? cHP : 0) + "\\" + Mathf.FloorToInt(xHP) + "\n";
+		string descLine = desc + "\n";
+		string buildingLine = !isBuilding ? string.Empty : "Building: " + Mathf.FloorToInt(cBuildTime / xBuildTime * 100) + "%\n";
+		string producingLine = objType == ProdObjTypes.NONE ? string.Empty : "Produce " + getProdName() + ": " + Mathf.FloorToInt(cProdObjTime / xProdObjTime * 100) + "% (" + cObjs + "\\" + storeObjs + ")\n";
 
-		return title_GEN + desc_GEN + building_GEN + producing_GEN;
+		return titleLine + descLine + buildingLine + producingLine;
 	}
 	public string getLogDescShop()
 	{
-		string title_GEN = title + "\n";
-		string desc_GEN = desc + "\n";
-		string buildTime_GEN = "Building time: " + Mathf.FloorToInt(xBuildTime) + " sec.\n";
-		string buildCost_GEN = "Building cost: " + Mathf.FloorToInt(costParts) + " Parts, " + Mathf.FloorToInt(costFuel) + " Fuel.\n";
-		string producting_GEN = objType == ProdObjTypes.NONE ? string.Empty : "Produce " + getProdName() + ".\n";
+		string titleLine = title + "\n";
+		string descLine = desc + "\n";
+		string buildTimeLine = "Building time: " + Mathf.FloorToInt(xBuildTime) + " sec.\n";
+		string buildCostLine = "Building cost: " + Mathf.FloorToInt(costParts) + " Parts, " + Mathf.FloorToInt(costFuel) + " Fuel.\n";
+		string producingLine = objType == ProdObjTypes.NONE ? string.Empty : "Produce " + getProdName() + ".\n";
 
-		return title_GEN + desc_GEN + buildTime_GEN + buildCost_GEN + producting_GEN;
+		return titleLine + descLine + buildTimeLine + buildCostLine + producingLine;
 	}
 
 	public string getProdName()
