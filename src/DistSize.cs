@@ -7,11 +7,11 @@ public class DistSize : MonoBehaviour {
     [Header("Tweaks")]
     public float defaultDistance = 1f;
     [Header("Data")]
-    private Vector3 _is;
+    private Vector3 _initialScale;
 
     // Use this for initialization
     void Start() {
-        _is = transform.localScale;
+        _initialScale = transform.localScale;
     }
 
     // Update is called once per frame
@@ -19,7 +19,7 @@ public class DistSize : MonoBehaviour {
         // Scale grows linearly with distance. At defaultDistance it equals the start scale, and at
         // twice that it doubles.
         if (target) {
-            transform.localScale = _is * (Vector3.Distance( transform.position, target.position ) / defaultDistance);
+            transform.localScale = _initialScale * (Vector3.Distance( transform.position, target.position ) / defaultDistance);
         }
     }
 }
