@@ -22,7 +22,7 @@ public class BtnBuilding : MonoBehaviour {
         }
         // Disabled once either side's game is over. Otherwise enabled by debug cheating, for an HQ
         // before one is built, or when parts and fuel cover the cost.
-        btnThis.interactable = !GameApp.self.baseStats.gameOver && !GameApp.self.enemyStats.gameOver ? (isCheating && GameApp.isDebuging || ( building.isHQ && !GameApp.self.baseStats.isHQbuild ) || (GameApp.self.baseStats.isHQbuild && building.costParts <= GameApp.self.baseStats.cParts && building.costFuel <= GameApp.self.baseStats.cFuel)) : false;
+        btnThis.interactable = !GameApp.self.baseStats.gameOver && !GameApp.self.enemyStats.gameOver && (isCheating && GameApp.isDebuging || ( building.isHQ && !GameApp.self.baseStats.isHQbuild ) || (GameApp.self.baseStats.isHQbuild && building.costParts <= GameApp.self.baseStats.cParts && building.costFuel <= GameApp.self.baseStats.cFuel));
     }
     public void click() {
         GameApp.self.buildingToBuild = building;

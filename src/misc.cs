@@ -30,7 +30,7 @@ public class MapCursor: MonoBehaviour
 		point= hit.point;
 		x= hit.point.x; y= hit.point.z; h=hit.point.y;
 
-		cursor.transform.position= new Vector3(hit.point.x, hit.point.y, hit.point.z);
+		cursor.transform.position= hit.point;
 
 		{
 			// Cursor size grows with camera height. With height 100, divCurScale 10 and base 0.25,
