@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// One test a job of JOBS.md, played through the commands of play/.
-public class Jobs
+// One test for each thing the player does, played through the commands of play/.
+public class Gameplay
 {
 	[Fact]
 	public void firstHqIsBuiltAtOnceWithFullStockAndStartsTheOpponent()
